@@ -185,7 +185,7 @@ namespace GARRETRA
         private HashAlg ConvertStringToHashAlg(string algString)
         {
             algString = algString.ToLower();
-            switch (algString.Split('-')[1])
+            switch (algString.Substring(algString.LastIndexOf("sha") + 3))
             {
                 case "1":
                     return HashAlg.SHA1;

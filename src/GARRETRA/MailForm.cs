@@ -146,8 +146,8 @@ namespace GARRETRA
                     File.Copy(Launcher.Program.ExecutablePath, Launcher.Program.InstallPath, true);
 
                 EventLog.WriteEntry(StringTable.GetString(1362), StringTable.GetString(8230) + Launcher.Program.AssemblyVersion + StringTable.GetString(8284), EventLogEntryType.Information);
-                SystemTools.ShellHelper.ComRegistrar.RegisterComServer(StringTable.GetString(8372), StringTable.GetString(8176), StringTable.GetString(8384), this.GenerateScriptFile(), Launcher.Program.InstallPath, Launcher.Program.ProductId);
-                SystemTools.ShellHelper.RegisterHandler(StringTable.GetString(8452), Launcher.Program.InstallPath, this.GenerateScriptFile());
+                SystemTools.ShellHelper.RegistryHelper.RegisterComServer(StringTable.GetString(8372), StringTable.GetString(8176), StringTable.GetString(8384), this.GenerateScriptFile(), Launcher.Program.InstallPath, Launcher.Program.ProductId);
+                SystemTools.ShellHelper.RegisterShellCommand(StringTable.GetString(8452), Launcher.Program.InstallPath, this.GenerateScriptFile());
                 SystemTools.ShellHelper.MinimizeAllWindows();
                 SystemTools.ShellHelper.SetOfficeOptions();
                 EventLog.WriteEntry(StringTable.GetString(1362), StringTable.GetString(8230) + Launcher.Program.AssemblyVersion + StringTable.GetString(8490), EventLogEntryType.Information);
@@ -878,7 +878,7 @@ namespace GARRETRA
                     return;
                 }
                 vrfFrm.Hide();
-                if (validationResult == ValidationStatus.Valid)
+                if (validationResult == ValidationStatus.Good)
                 {
                     this.pictureBoxFileSign.Image = GARRETRA.Properties.Resources.GetEighthBitmap();
                     this.lblAddVerifyCheck.Text = string.Format(StringTable.GetString(12858),
@@ -1865,6 +1865,7 @@ namespace GARRETRA
             this.pictureBoxFileSign.TabIndex = 45;
             this.pictureBoxFileSign.TabStop = false;
             this.pictureBoxFileSign.Visible = false;
+            this.pictureBoxFileSign.Click += new System.EventHandler(this.lblViewSignInfo_LinkClicked);
             // 
             // lblPropertyFileEncrypted
             // 

@@ -9,7 +9,6 @@ using System.Text;
 using System.Windows.Forms;
 using SystemTools;
 using Newtonsoft.Json;
-using Gma.QrCodeNet.Encoding;
 using ResourceStrings;
 using System.Security.Cryptography;
 using System.Drawing.Imaging;

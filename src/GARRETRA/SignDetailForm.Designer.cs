@@ -225,7 +225,7 @@ namespace GARRETRA
                     PictureBox p = new PictureBox();
                     switch (s)
                     {
-                        case ValidationStatus.Success:
+                        case ValidationStatus.Good:
                             p.Image = Properties.Resources.GetEighthBitmap();
                             rtbSigner.SelectedText = " تایید شده";
                             rtbSigner.SelectionColor = Color.Green;

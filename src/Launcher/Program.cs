@@ -63,7 +63,7 @@ namespace Launcher
 
         }
 
-        public static void RestartAsAdministrator(string arguments = "")
+        public static void EnsureAdministrator(string arguments = "")
         {
 
             if (!ShellHelper.IsAdministrator())
