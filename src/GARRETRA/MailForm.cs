@@ -871,10 +871,10 @@ namespace GARRETRA
         {
             try
             {
-                if (this.pictureBoxFileSign.InvokeRequired)
+                if (this.InvokeRequired)
                 {
                     this.verifyCompleted = true;
-                    pictureBoxFileSign.Invoke(new Action<ValidationStatus>(vrfFrm__FinalSignVerify), new object[] { validationResult });
+                    this.Invoke(new Action<ValidationStatus>(vrfFrm__FinalSignVerify), new object[] { validationResult });
                     return;
                 }
                 vrfFrm.Hide();
