@@ -212,9 +212,13 @@ namespace GARRETRA.Tests
             {
                 using (MailForm form = Documents.Open(file))
                 {
-                    Documents.Encrypt(form, "Decrypter");
-                    using (new Dialogs(dialog => Documents.Pick(dialog, "Decrypter")))
+                    Dialogs encryption = Documents.Encrypt(form, "Decrypter");
+                    Assert.True(Program.EncryptedFormats[0].Data.Encrypted, string.Join(" | ", encryption.Messages));
+                    using (var decryption = new Dialogs(dialog => Documents.Pick(dialog, "Decrypter")))
+                    {
                         Ui.Click(form, "Decrypt2FileToolStripMenuItem_Click");
+                        Assert.Equal(GetString(15048) + Environment.NewLine + Path.GetDirectoryName(file) + GetString(164) + "plain.txt", decryption.Messages.Last());
+                    }
                 }
                 Assert.Equal(content, File.ReadAllBytes(Path.GetDirectoryName(file) + GetString(164) + "plain.txt"));
             }
