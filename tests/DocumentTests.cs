@@ -96,7 +96,7 @@ namespace GARRETRA.Tests
                     detail = signDetail.VerifyStatus;
                     signDetail.Close();
                 }))
-                    Ui.Click(form, "lblViewSignInfo_LinkClicked");
+                    Ui.Call(Ui.Get<PictureBox>(form, "pictureBoxFileSign"), "OnClick", EventArgs.Empty);
                 Assert.Equal(ValidationStatus.Good, detail);
             }
         }
