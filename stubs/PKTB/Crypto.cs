@@ -67,8 +67,7 @@ namespace PKTB
             {
                 foreach (Org.BouncyCastle.Cms.SignerInformation signer in signedData.GetSignerInfos().GetSigners())
                 {
-                    var certificate = signedData.GetCertificates("Collection").GetMatches(signer.SignerID)
-                        .Cast<Org.BouncyCastle.X509.X509Certificate>().First();
+                    var certificate = SignerCertificate(signedData, signer);
                     var signingTime = signer.SignedAttributes?[PkcsObjectIdentifiers.Pkcs9AtSigningTime];
                     signers.Add(new SignerInfo
                     {
@@ -87,8 +86,12 @@ namespace PKTB
             var signatures = PdfSignatures(pdf).ToList();
             return signatures.Count > 0 && signatures.All(signedData =>
                 signedData.GetSignerInfos().GetSigners().Cast<Org.BouncyCastle.Cms.SignerInformation>().All(signer =>
-                    signer.Verify(signedData.GetCertificates("Collection").GetMatches(signer.SignerID)
-                        .Cast<Org.BouncyCastle.X509.X509Certificate>().First())));
+                    signer.Verify(SignerCertificate(signedData, signer))));
+        }
+
+        private static Org.BouncyCastle.X509.X509Certificate SignerCertificate(CmsSignedData signedData, Org.BouncyCastle.Cms.SignerInformation signer)
+        {
+            return signedData.GetCertificates("Collection").GetMatches(signer.SignerID).Cast<Org.BouncyCastle.X509.X509Certificate>().First();
         }
 
         /// <summary>
