@@ -143,6 +143,34 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
+        public void Verify_ASecondRunCancelsTheFirstAndGetsNoneOfItsResults()
+        {
+            X509Certificate2 signer = TestPki.Load(Pki.IssuePfx("Twice Verified Signer"));
+            EncryptedSignedFormat document = Document(Encoding.UTF8.GetBytes("verified twice"));
+            document.SetHashAlgorithm(HashAlg.SHA256);
+            document.Data.Signed = true;
+            var signature = new Signer
+            {
+                date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                Certificate = signer.RawData,
+                Sign = new Crypto().Sign(document.Data.BinaryData, signer, HashAlg.SHA256)
+            };
+            document.Sign.Signer.AddRange(new[] { signature, signature, signature });
+            var firstRunBusy = new System.Threading.ManualResetEventSlim();
+            document.SignVerifyAsync(null, (index, valid, result) => { firstRunBusy.Set(); System.Threading.Thread.Sleep(1500); });
+            Assert.True(firstRunBusy.Wait(20000));
+
+            var verified = new System.Collections.Concurrent.ConcurrentQueue<int>();
+            var completed = new System.Collections.Concurrent.ConcurrentQueue<ValidationStatus>();
+            document.SignVerifyAsync(completed.Enqueue, (index, valid, result) => verified.Enqueue(index));
+            Assert.True(Ui.WaitFor(() => completed.Count > 0));
+            System.Threading.Thread.Sleep(2000);
+
+            Assert.Equal(new[] { 0, 1, 2 }, verified);
+            Assert.Equal(ValidationStatus.Good, Assert.Single(completed));
+        }
+
+        [Fact]
         public void EncryptProfile_RefusesExpiredWrongUsageAndRevokedRecipients()
         {
             X509Certificate2 revoked = TestPki.Load(Pki.IssuePfx("Revoked Recipient"));
@@ -150,7 +178,7 @@ namespace GARRETRA.Tests
             X509Certificate2[] refused =
             {
                 TestPki.Load(Pki.IssuePfx("Expired Recipient", notBefore: DateTime.UtcNow.AddDays(-9), notAfter: DateTime.UtcNow.AddDays(-2))),
-                TestPki.Load(Pki.IssuePfx("Encipher Recipient", BcKeyUsage.KeyEncipherment)),
+                TestPki.Load(Pki.IssuePfx("Signature Recipient", BcKeyUsage.DigitalSignature | BcKeyUsage.NonRepudiation)),
                 revoked
             };
             byte[] content = Encoding.UTF8.GetBytes("to encrypt");
@@ -163,6 +191,10 @@ namespace GARRETRA.Tests
             }
             Assert.False(Program.EncryptedFormats[0].Data.Encrypted);
             Assert.Equal(content, Program.EncryptedFormats[0].Data.BinaryData);
+
+            using (var form = new EncryptForm())
+                Assert.True((bool)Ui.Call(form, "EncryptProfile", TestPki.Load(Pki.IssuePfx("Encipher Recipient", BcKeyUsage.KeyEncipherment))));
+            Assert.True(Program.EncryptedFormats[0].Data.Encrypted);
         }
 
         [Fact]

@@ -309,7 +309,8 @@ namespace GARRETRA
                 this.SignerVerified = null;
 
 
-            this.m_worker.RunWorkerAsync();
+            this.m_workerRunning = true;
+            this.m_worker.RunWorkerAsync(new Delegate[] { this.WorkerVerifyCompleted, this.SignerVerified });
         }
 
         public void SignVerifyCancelAsync()
@@ -330,7 +331,10 @@ namespace GARRETRA
 
         private void workerDoWork(object sender, DoWorkEventArgs e)
         {
-            this.m_workerRunning = true;
+            // A worker that a new call replaced keeps its own cancel flag and handlers.
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            var workerVerifyCompleted = (Action<ValidationStatus>)((Delegate[])e.Argument)[0];
+            var signerVerified = (Action<int, bool, CertificateValidationForSignResult>)((Delegate[])e.Argument)[1];
             try
             {
                 Crypto crypto = new Crypto();
@@ -343,7 +347,7 @@ namespace GARRETRA
                 CertificateValidationForSignResult certValidation = default(CertificateValidationForSignResult);
                 certValidation.status = ValidationStatus.Fail;
 
-                for (int i = 0; i < this.Sign.Signer.Count && !this.m_worker.CancellationPending; i++)
+                for (int i = 0; i < this.Sign.Signer.Count && !worker.CancellationPending; i++)
                 {
                     Boolean result = false;
                     X509Certificate2 certificate = new X509Certificate2(this.Sign.Signer[i].Certificate);
@@ -363,15 +367,16 @@ namespace GARRETRA
                     if (!result && allStatus != ValidationStatus.Fail)
                         allStatus = ValidationStatus.Fail;
 
-                    if (this.SignerVerified != null)
-                        this.SignerVerified(i, result, certValidation);
+                    if (signerVerified != null)
+                        signerVerified(i, result, certValidation);
                 }
-                if (this.WorkerVerifyCompleted != null && !this.m_worker.CancellationPending)
-                    this.WorkerVerifyCompleted(allStatus);
+                if (workerVerifyCompleted != null && !worker.CancellationPending)
+                    workerVerifyCompleted(allStatus);
             }
             finally
             {
-                this.m_workerRunning = false;
+                if (worker == this.m_worker)
+                    this.m_workerRunning = false;
             }
         }
 
