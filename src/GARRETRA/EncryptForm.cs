@@ -96,10 +96,10 @@ namespace GARRETRA
         {
             try
             {
-                // The recipient certificate is required to carry the DigitalSignature key usage,
-                // and the validation result decides whether encryption proceeds.
+                // The recipient certificate is required to carry the KeyEncipherment key usage, which
+                // wrapping the key needs, and the validation result decides whether encryption proceeds.
                 List<VAClient.KeyUsage> requiredUsages = new List<VAClient.KeyUsage>();
-                requiredUsages.Add(VAClient.KeyUsage.DigitalSignature);
+                requiredUsages.Add(VAClient.KeyUsage.KeyEncipherment);
                 VAClient vaClient = new VAClient();
                 VAClient.CertificateValidationClass certValRes = vaClient.ValidateCertificateEntirely(cert, requiredUsages);
 
@@ -113,7 +113,7 @@ namespace GARRETRA
                                             , MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return false;
                         case VAClient.CertificateValidationStatus.KeyUsageValidationFailed:
-                            MessageBox.Show("کاربری گواهی برای امضای دیجیتال معتبر نیست. در صورت نیاز به پشتیبانی با مایکروسافتدات تماس بگیرید." + "\r\n"
+                            MessageBox.Show("کاربری گواهی برای رمزنگاری معتبر نیست. در صورت نیاز به پشتیبانی با مایکروسافتدات تماس بگیرید." + "\r\n"
                                 , "خطا در برنامه امضای الکترونیک"
                                 , MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return false;

@@ -17,7 +17,8 @@ namespace PKTB
         public enum KeyUsage
         {
             DigitalSignature = X509KeyUsageFlags.DigitalSignature,
-            NonRepudiation = X509KeyUsageFlags.NonRepudiation
+            NonRepudiation = X509KeyUsageFlags.NonRepudiation,
+            KeyEncipherment = X509KeyUsageFlags.KeyEncipherment
         }
 
         public enum CertificateStatus { Good, Revoked, Unknown }
