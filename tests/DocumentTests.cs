@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -160,6 +162,37 @@ namespace GARRETRA.Tests
                 Assert.Contains(GetString(15638) + sha256, report);
                 Assert.Contains(GetString(2860) + GetString(12826), report);
                 Assert.EndsWith(GetString(15794), report);
+            }
+        }
+
+        [Fact]
+        public void Report_PrintsEveryLineOverAsManyPagesAsItNeedsAndCentresACentredLine()
+        {
+            using (var report = new ReportForm())
+            using (var page = new Bitmap(600, 400))
+            using (Graphics graphics = Graphics.FromImage(page))
+            {
+                report.rtbReport.SelectionAlignment = HorizontalAlignment.Center;
+                report.rtbReport.SelectedText = "centred title of the report\n";
+                report.rtbReport.SelectionAlignment = HorizontalAlignment.Left;
+                report.rtbReport.SelectedText = string.Join("\n", Enumerable.Range(1, 99).Select(i => "line " + i));
+                var margins = new Rectangle(100, 50, 400, 300);
+                int lineHeight = report.rtbReport.Font.Height, pages = 0;
+                PrintPageEventArgs print;
+                do
+                {
+                    graphics.Clear(Color.White);
+                    print = new PrintPageEventArgs(graphics, margins, new Rectangle(0, 0, 600, 400), null);
+                    Ui.Call(report, "printDocument1_PrintPage", null, print);
+                    if (pages++ == 0)
+                    {
+                        int[] inked = Enumerable.Range(0, 600).Where(x => Enumerable.Range(margins.Top, lineHeight).Any(y => page.GetPixel(x, y).R < 128)).ToArray();
+                        Assert.InRange((inked.First() + inked.Last()) / 2, 285, 315);
+                    }
+                }
+                while (print.HasMorePages && pages < 50);
+
+                Assert.Equal((100 + margins.Height / lineHeight - 1) / (margins.Height / lineHeight), pages);
             }
         }
 

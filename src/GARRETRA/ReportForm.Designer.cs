@@ -18,6 +18,7 @@ namespace GARRETRA
         private PrintDialog printDialog1;
         private System.Drawing.Printing.PrintDocument printDocument1;
         private PrintPreviewDialog printPreviewDialog1;
+        private int printLine;
 
         public ReportForm()
         {
@@ -43,6 +44,7 @@ namespace GARRETRA
         {
             if (printDialog1.ShowDialog() == DialogResult.OK)
             {
+                printLine = 0;
                 printDocument1.Print();
             }
         }
@@ -54,7 +56,7 @@ namespace GARRETRA
         /// <param name="e"></param>
         private void printDocument1_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
-            int count = 0;
+            int count = 0, index = 0;
             var topMargin = e.MarginBounds.Top;
 
             var lines = rtbReport.Text.Split(new char[2] { '\r', '\n' });
@@ -63,6 +65,14 @@ namespace GARRETRA
             {
                 rtbReport.Select(count, line.Length);
                 count = count + line.Length + 1;
+                if (index++ < printLine)
+                    continue;
+                if (topMargin > e.MarginBounds.Top && topMargin + rtbReport.SelectionFont.Height > e.MarginBounds.Bottom)
+                {
+                    printLine = index - 1;
+                    e.HasMorePages = true;
+                    return;
+                }
                 int X;
                 StringFormat strFormat;
                 if (rtbReport.SelectionAlignment == HorizontalAlignment.Left)
@@ -72,8 +82,8 @@ namespace GARRETRA
                 }
                 else if (rtbReport.SelectionAlignment == HorizontalAlignment.Center)
                 {
-                    strFormat = new StringFormat();
-                    X = e.MarginBounds.Right / 2 + (line.Length * rtbReport.SelectionFont.Height) / 2;
+                    strFormat = new StringFormat { Alignment = StringAlignment.Center };
+                    X = e.MarginBounds.Left + e.MarginBounds.Width / 2;
                 }
                 else
                 {
@@ -85,6 +95,7 @@ namespace GARRETRA
                 topMargin += rtbReport.SelectionFont.Height;
             }
 
+            printLine = 0;
             e.HasMorePages = false;
         }
         /// <summary>
