@@ -87,6 +87,38 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
+        public void MobileLookup_ShowsTheErrorWhenTheSignatureServiceFails()
+        {
+            using (var form = new MobileSignForm(1))
+            using (var dialogs = new Dialogs())
+            {
+                Ui.Get<TextBox>(form, "national_code_txt").Text = "0012345678";
+                Ui.Click(form, "consept_button_Click");
+
+                Assert.Single(dialogs.Messages);
+                Assert.Empty(Ui.Get<ListBox>(form, "list_view").Items);
+                Assert.Null(form.certificate);
+            }
+        }
+
+        [Fact]
+        public void QRViewer_HidesOnTheUsersCloseButLetsTheApplicationAndWindowsEnd()
+        {
+            using (var viewer = new QRViewerForm())
+            {
+                var user = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                Ui.Call(viewer, "QRViewerForm_FormClosing", null, user);
+                Assert.True(user.Cancel);
+                foreach (CloseReason reason in new[] { CloseReason.ApplicationExitCall, CloseReason.WindowsShutDown })
+                {
+                    var end = new FormClosingEventArgs(reason, false);
+                    Ui.Call(viewer, "QRViewerForm_FormClosing", null, end);
+                    Assert.False(end.Cancel);
+                }
+            }
+        }
+
+        [Fact]
         public void NetworkTime_FallsBackToTheLocalClockWithoutTheTimeServers()
         {
             DateTime before = DateTime.Now;

@@ -53,9 +53,8 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Returns null on any failure (network error, non-OK status, bad JSON or bad Base64), so
-        /// callers cannot tell a failure from a missing user; only a successful lookup yields an
-        /// array, which may be empty.
+        /// Returns null on any failure (network error, non-OK status, bad JSON or bad Base64), after
+        /// showing the error; only a successful lookup yields an array, which may be empty.
         /// </summary>
         private X509Certificate2[] getCertificatesFromSignatureServer(string national_code)
         {
@@ -101,8 +100,7 @@ namespace GARRETRA
                 }
                 catch (WebException ex)
                 {
-                    // The error body or message is read into sResponse but never returned or
-                    // shown.
+                    // The error body or message is read into sResponse and shown.
                     if (ex.Response != null)
                     {
                         using (WebResponse errRes = ex.Response)
@@ -117,6 +115,7 @@ namespace GARRETRA
                     {
                         sResponse = ex.Message;
                     }
+                    MessageBox.Show(sResponse, StringTable.GetString(4792), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 finally
                 {
@@ -130,6 +129,7 @@ namespace GARRETRA
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, StringTable.GetString(4792), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return null;
             }
         }

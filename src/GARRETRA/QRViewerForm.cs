@@ -26,12 +26,13 @@ namespace GARRETRA
 
 
         /// <summary>
-        /// Closing only hides the form, so it can be shown again; it is never disposed this way,
-        /// and DialogResult is set only when a listener is attached.
+        /// A user's close only hides the form, so it can be shown again; it is never disposed this way,
+        /// and DialogResult is set only when a listener is attached. Any other close (the application's
+        /// end, Windows shutdown) goes through.
         /// </summary>
         private void QRViewerForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
             this.Hide();
             if (ClosedEvent != null)
             {
