@@ -27,7 +27,8 @@ namespace SystemTools
 
 			public static void RegisterComServer(string progIdKey, string classKey, string description, string serverPath, string executablePath, Guid appId)
 			{
-				Registry.ClassesRoot.CreateSubKey(progIdKey).SetValue("", classKey);
+				using RegistryKey progIdRegistryKey = Registry.ClassesRoot.CreateSubKey(progIdKey);
+				progIdRegistryKey.SetValue("", classKey);
 				if (classKey != null && classKey.Length > 0)
 				{
 					using RegistryKey registryKey = Registry.ClassesRoot.CreateSubKey(classKey);
@@ -37,11 +38,13 @@ namespace SystemTools
 					}
 					if (serverPath != null)
 					{
-						registryKey.CreateSubKey(ResourceStrings.StringTable.GetString(39042)).SetValue("", ToShortPath(serverPath));
+						using RegistryKey serverKey = registryKey.CreateSubKey(ResourceStrings.StringTable.GetString(39042));
+						serverKey.SetValue("", ToShortPath(serverPath));
 					}
 					if (executablePath != null)
 					{
-						registryKey.CreateSubKey(ResourceStrings.StringTable.GetString(39068)).SetValue("", ToShortPath(executablePath) + ResourceStrings.StringTable.GetString(36650));
+						using RegistryKey executableKey = registryKey.CreateSubKey(ResourceStrings.StringTable.GetString(39068));
+						executableKey.SetValue("", ToShortPath(executablePath) + ResourceStrings.StringTable.GetString(36650));
 						registryKey.SetValue(ResourceStrings.StringTable.GetString(9926), Path.GetDirectoryName(executablePath));
 						registryKey.SetValue(ResourceStrings.StringTable.GetString(9938), appId);
 					}
@@ -243,7 +246,7 @@ namespace SystemTools
 			}, StringSplitOptions.RemoveEmptyEntries);
 			foreach (string line in array)
 			{
-				string[] array2 = line.Split('=');
+				string[] array2 = line.Split(new char[1] { '=' }, 2);
 				if (array2[0].Trim().ToLower() == key)
 				{
 					list.Add(array2[1]);

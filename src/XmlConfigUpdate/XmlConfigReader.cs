@@ -141,13 +141,16 @@ namespace XmlConfigUpdate
                         SHA1Managed sha = new SHA1Managed();
                         byte[] data = File.ReadAllBytes(downloadPath);
                         string actualHash = BitConverter.ToString(sha.ComputeHash(data)).Replace(ResourceStrings.StringTable.GetString(194), "");
-                        if (actualHash != expectedHash)
+                        if (!string.Equals(actualHash, expectedHash, StringComparison.OrdinalIgnoreCase))
                         {
                             return false;
                         }
                     }
 
-                    File.Move(targetPath, backupPath);
+                    if (File.Exists(targetPath))
+                    {
+                        File.Move(targetPath, backupPath);
+                    }
                     File.Move(downloadPath, targetPath);
                 }
                 return true;
