@@ -122,19 +122,27 @@ namespace GARRETRA.Tests
             Assert.Equal(ValidationStatus.Untrust, CheckSigner(wrongUsage, DateTime.Now).status);
         }
 
-        [Fact]
-        public void Verify_FailsOnceTheSignedDataChanges()
+        /// <summary>A document with that many signatures of one new signer.</summary>
+        private static EncryptedSignedFormat SignedDocument(string signerName, int signatures = 1)
         {
-            X509Certificate2 signer = TestPki.Load(Pki.IssuePfx("Changed Data Signer"));
+            X509Certificate2 signer = TestPki.Load(Pki.IssuePfx(signerName));
             EncryptedSignedFormat document = Document(Encoding.UTF8.GetBytes("signed data"));
             document.SetHashAlgorithm(HashAlg.SHA256);
             document.Data.Signed = true;
-            document.Sign.Signer.Add(new Signer
+            var signature = new Signer
             {
                 date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 Certificate = signer.RawData,
                 Sign = new Crypto().Sign(document.Data.BinaryData, signer, HashAlg.SHA256)
-            });
+            };
+            document.Sign.Signer.AddRange(Enumerable.Repeat(signature, signatures));
+            return document;
+        }
+
+        [Fact]
+        public void Verify_FailsOnceTheSignedDataChanges()
+        {
+            EncryptedSignedFormat document = SignedDocument("Changed Data Signer");
             document.Data.BinaryData[0] ^= 1;
             ValidationStatus? result = null;
             document.SignVerifyAsync(status => result = status, null);
@@ -145,17 +153,7 @@ namespace GARRETRA.Tests
         [Fact]
         public void Verify_ASecondRunCancelsTheFirstAndGetsNoneOfItsResults()
         {
-            X509Certificate2 signer = TestPki.Load(Pki.IssuePfx("Twice Verified Signer"));
-            EncryptedSignedFormat document = Document(Encoding.UTF8.GetBytes("verified twice"));
-            document.SetHashAlgorithm(HashAlg.SHA256);
-            document.Data.Signed = true;
-            var signature = new Signer
-            {
-                date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                Certificate = signer.RawData,
-                Sign = new Crypto().Sign(document.Data.BinaryData, signer, HashAlg.SHA256)
-            };
-            document.Sign.Signer.AddRange(new[] { signature, signature, signature });
+            EncryptedSignedFormat document = SignedDocument("Twice Verified Signer", 3);
             var firstRunBusy = new System.Threading.ManualResetEventSlim();
             document.SignVerifyAsync(null, (index, valid, result) => { firstRunBusy.Set(); System.Threading.Thread.Sleep(1500); });
             Assert.True(firstRunBusy.Wait(20000));
